@@ -7,3 +7,9 @@ public partial class Bounds
     /// </summary>
     public List<LatLng> paths { get; set; }
 }
+
+public class LatLng
+{
+    public double lat { get; set; }
+    public double lng { get; set; }
+}

@@ -72,3 +72,8 @@ public class LoadEvents : MonoBehaviour
 		}
 	}
 }
+public class EventListing {
+	public DateTime endListing;
+	public string name;
+	public string details;
+}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DynamicTextManager;
 
 public class TimeColorText : MonoBehaviour {
 	public DynamicText text;
