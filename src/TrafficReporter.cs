@@ -156,7 +156,7 @@ public static class TrafficReporter {
 				// if we get a response, we are ready to parse the mapquest response
 				if(response.incidents.Count > 0){
 					// first order all of the incidents by their types: Construction, Message/Event, Incident then Non-Incident
-					response.incidents.OrderBy(o => o.type);
+					response.incidents = response.incidents.OrderBy(o => o.type).ToList();
 					
 					// iterate through all currently reported traffic incidences
 					foreach(MapQuestReport mqReport in response.incidents){	

@@ -91,6 +91,9 @@ public class UIManager : MonoBehaviour {
         Prime31.GoogleIABManager.purchaseFailedEvent += purchaseFailedEvent;
 
         yield return new WaitForSeconds(0);
+        foreach (Button b in FindObjectsOfType<Button>())
+            foreach (MethodInfo mi in GetType().GetMethods())
+                AddListener(b, mi);
         BonusUI.SetActive(false);
         BonusSprites.SetActive(false);
         SocialUI.SetActive(false);
@@ -256,7 +259,7 @@ public class UIManager : MonoBehaviour {
         form.AddField("name",EventName.text);
         form.AddField("details",EventDetails.text);
         form.AddField("email",PlayerPrefs.GetString("email"));
-        form.AddField("id",PlayerPrefs.GetString("UniqueID"));
+        form.AddField("id",Analytics.uniqueID);
         CrossEtcetera.LoadingShow(new string[] {"Loading...","Just a moment."});
         WWW www = new WWW(urlRegisterEvent,form);
 		yield return www;
@@ -319,7 +322,12 @@ public class UIManager : MonoBehaviour {
 
     public void Restore() {
         Debug.Log("Restore!");
-
+        Prime31.IAP.restoreCompletedTransactions(productId => {
+            if(productId == "com.melvero.famouscars") {
+                Prefs.SetBool("FamousCars", true);
+                Prefs.SetBool("FamousCarsOn", true);
+            }
+        });
     }
 
     void purchaseSuccessfulEvent(GooglePurchase purchase) {
@@ -348,7 +356,7 @@ public class UIManager : MonoBehaviour {
         form.AddField("contactInfo",ContactInfo.text); 
         form.AddField("listingType",ListingType);
         form.AddField("email",PlayerPrefs.GetString("email"));
-        form.AddField("id",PlayerPrefs.GetString("UniqueID"));
+        form.AddField("id",Analytics.uniqueID);
         switch(ListingType) {
             case "free":
                 form.AddField("endListingDay",DateTime.Now.AddDays(3).Day.ToString());

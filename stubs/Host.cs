@@ -73,6 +73,8 @@ namespace UnityEngine
 		public static void SetLocation(float latitude, float longitude, double timestamp)
 		{
 			Input.location.lastData = new LocationInfo { latitude = latitude, longitude = longitude, horizontalAccuracy = 5, timestamp = timestamp };
+			if (Input.location.status == LocationServiceStatus.Initializing)
+				Input.location.status = LocationServiceStatus.Running;
 		}
 
 		/// <summary>Touches held during the next frame, one for each finger's movement.</summary>
@@ -108,7 +110,7 @@ namespace UnityEngine
 		public static string Screen()
 		{
 			List<string> lines = new List<string>();
-			foreach (GameObject g in Active())
+			foreach (GameObject g in Active().Where(g => g.transform.parent == null || !g.transform.parent.GetComponent<InputField>()))
 			{
 				string shown = string.Join(" ", g.components.Select(Show).Where(s => s != null));
 				if (shown != string.Empty)
@@ -131,6 +133,8 @@ namespace UnityEngine
 				case Image i: return (i.enabled ? "image " : "hidden image ") + i.color + (i.sprite ? " " + i.sprite.name : string.Empty);
 				case SpriteRenderer r: return "sprite " + (r.sprite ? r.sprite.name : "none") + " " + r.color;
 				case DynamicTextManager.DynamicText d: return "dynamic text " + d.color;
+				case Button _: return "button";
+				case BoxCollider2D _: return "tappable";
 				case GUITexture t: return "texture " + (t.texture ? t.texture.width + "x" + t.texture.height : "none");
 				default: return null;
 			}

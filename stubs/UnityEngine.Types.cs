@@ -212,9 +212,10 @@ namespace UnityEngine
 		public LocationServiceStatus status = LocationServiceStatus.Stopped;
 		public LocationInfo lastData;
 
+		/// <summary>Initializes until the first fix arrives.</summary>
 		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters)
 		{
-			status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
+			status = !isEnabledByUser ? LocationServiceStatus.Failed : lastData.timestamp > 0 ? LocationServiceStatus.Running : LocationServiceStatus.Initializing;
 		}
 	}
 

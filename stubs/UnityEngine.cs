@@ -32,7 +32,7 @@ namespace UnityEngine
 			GameObject clone = ((GameObject)original).Clone(original.name + "(Clone)");
 			clone.transform.position = position;
 			clone.transform.rotation = rotation;
-			clone.SetActive(clone.activeSelf);
+			clone.WakeSubtree();
 			return clone;
 		}
 
@@ -73,13 +73,13 @@ namespace UnityEngine
 			get { return activeSelf && !destroyed && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 
+		/// <summary>OnEnable is called on what becomes active in the hierarchy.</summary>
 		public void SetActive(bool value)
 		{
+			bool wasActive = activeInHierarchy;
 			activeSelf = value;
-			if (value)
-				foreach (GameObject g in Subtree().Where(g => g.activeInHierarchy).ToList())
-					foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
-						b.Wake();
+			if (!wasActive)
+				WakeSubtree();
 		}
 
 		public T GetComponent<T>()
@@ -119,6 +119,13 @@ namespace UnityEngine
 		{
 			c.gameObject = this;
 			components.Add(c);
+		}
+
+		internal void WakeSubtree()
+		{
+			foreach (GameObject g in Subtree().Where(g => g.activeInHierarchy).ToList())
+				foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
+					b.Wake();
 		}
 
 		internal IEnumerable<GameObject> Subtree()
