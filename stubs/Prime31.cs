@@ -96,7 +96,6 @@ namespace Prime31
 
 	public class IAPProduct
 	{
-		public string productId;
 	}
 
 	public static class Utils

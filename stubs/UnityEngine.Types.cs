@@ -50,16 +50,12 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 	}
 
+	/// <summary>Rotations are not kept: the scripts only pass them on.</summary>
 	public struct Quaternion
 	{
-		public float x;
-		public float y;
-		public float z;
-		public float w;
-
 		public static Quaternion identity
 		{
-			get { return new Quaternion { w = 1 }; }
+			get { return new Quaternion(); }
 		}
 	}
 
@@ -297,14 +293,12 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		internal byte[] pixels;
-
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
@@ -316,21 +310,18 @@ namespace UnityEngine
 		}
 
 		/// <summary>Decodes a PNG, JPEG, BMP or other image file into this texture.</summary>
-		internal bool Load(byte[] data, string source)
+		internal void Load(byte[] data, string source)
 		{
 			try
 			{
 				StbImageSharp.ImageResult image = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
 				width = image.Width;
 				height = image.Height;
-				pixels = image.Data;
 				name = source;
-				return true;
 			}
 			catch (Exception e)
 			{
 				Debug.LogError("Could not decode the image from " + source + ": " + e.Message);
-				return false;
 			}
 		}
 	}
@@ -344,11 +335,10 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, name = texture.name + "(" + rect.width + "x" + rect.height + ")" };
+			return new Sprite { texture = texture, name = texture.name + "(" + rect.width + "x" + rect.height + ")" };
 		}
 	}
 

@@ -45,11 +45,6 @@ namespace UnityEngine
 		{
 			return Host.Active().SelectMany(g => g.components).OfType<T>().ToArray();
 		}
-
-		public override string ToString()
-		{
-			return name;
-		}
 	}
 
 	public class GameObject : Object

@@ -8,9 +8,21 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A fresh engine for each test, with helpers to run frames and set the local hour.</summary>
+/// <summary>
+/// A fresh engine for each test, with helpers to run frames and set the local hour. The server
+/// replacement is started once, on a free loopback port, as the proxy of every WWW.
+/// </summary>
 public abstract class EngineTest
 {
+	protected static readonly string data = Directory.CreateTempSubdirectory("tunnels").FullName;
+	protected static readonly ReplacementServer server;
+
+	static EngineTest()
+	{
+		server = ReplacementServer.Start(0, data);
+		HttpClient.DefaultProxy = new WebProxy(server.url);
+	}
+
 	protected EngineTest()
 	{
 		Host.Reset();
@@ -40,15 +52,10 @@ public abstract class EngineTest
 	}
 }
 
-/// <summary>
-/// Starts the server replacement once, on a free loopback port, as the proxy of every WWW; each
-/// test starts with an empty data folder and nothing stored.
-/// </summary>
+/// <summary>Each test starts with an empty data folder and nothing stored on the server.</summary>
 public abstract class ServerTest : EngineTest
 {
 	protected const string png3x2 = "iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAIAAAASFvFNAAAAEElEQVR4nGP4z8AAQQxwFgBB0gX7h/C5SAAAAABJRU5ErkJggg==";
-	protected static readonly string data = Directory.CreateTempSubdirectory("tunnels").FullName;
-	protected static readonly ReplacementServer server = StartServer();
 
 	protected ServerTest()
 	{
@@ -60,13 +67,6 @@ public abstract class ServerTest : EngineTest
 		server.events.Clear();
 		server.usedVehicles.Clear();
 		server.sponsorClicks.Clear();
-	}
-
-	static ReplacementServer StartServer()
-	{
-		ReplacementServer started = ReplacementServer.Start(0, data);
-		HttpClient.DefaultProxy = new WebProxy(started.url);
-		return started;
 	}
 
 	protected static void Write(string file, params string[] lines)
@@ -82,12 +82,12 @@ public abstract class ServerTest : EngineTest
 	}
 
 	/// <summary>Posts name, value pairs as the app does.</summary>
-	protected static string Post(string url, params string[] namesAndValues)
+	protected static void Post(string url, params string[] namesAndValues)
 	{
 		WWWForm form = new WWWForm();
 		for (int i = 0; i < namesAndValues.Length; i += 2)
 			form.AddField(namesAndValues[i], namesAndValues[i + 1]);
-		return new WWW(url, form).text;
+		new WWW(url, form);
 	}
 
 	/// <summary>Clicks a button of the scene, then runs the frames that its Invoke and coroutines take.</summary>

@@ -60,11 +60,6 @@ public class ReplacementServer
 		return server;
 	}
 
-	public void Stop()
-	{
-		app.StopAsync().Wait();
-	}
-
 	async Task Handle(HttpContext context)
 	{
 		HttpRequest request = context.Request;
