@@ -156,7 +156,7 @@ public class Scene
 		webImage.gameObject.AddComponent<GUITexture>();
 	}
 
-	static T Add<T>(string name, GameObject parent) where T : Component, new()
+	public static T Add<T>(string name, GameObject parent = null) where T : Component, new()
 	{
 		GameObject g = new GameObject(name);
 		if (parent != null)

@@ -60,8 +60,8 @@ public class AppTests : ServerTest
 			"http://www.sponsor-api.example/day.png|http://www.sponsor-api.example/night.png|market://details?id=tires|Tires app");
 		WriteImage("day.png");
 		WriteImage("night.png");
-		Add<NetConnection>("NetConnection");
-		Sponsor sponsor = Add<SpriteRenderer>("Sponsor").gameObject.AddComponent<Sponsor>();
+		Scene.Add<NetConnection>("NetConnection");
+		Sponsor sponsor = Scene.Add<SpriteRenderer>("Sponsor").gameObject.AddComponent<Sponsor>();
 		sponsor.click = true;
 		Frames(3);
 		Assert.Equal(3, sponsor.GetComponent<SpriteRenderer>().sprite.texture.width);
@@ -81,7 +81,7 @@ public class AppTests : ServerTest
 	public void DoitButtonLoadsTheWebImage()
 	{
 		WriteImage("ec_metros/ourcams/fridays.jpg");
-		WebImageTest webImage = Add<WebImageTest>("Webcam");
+		WebImageTest webImage = Scene.Add<WebImageTest>("Webcam");
 		webImage.gameObject.AddComponent<GUITexture>();
 		Frames(1);
 		Host.ClickGUI("doit");

@@ -7,7 +7,7 @@ public class ComponentTests : EngineTest
 	[Fact]
 	public void FadeImageStepsAndOscillatesBetweenItsBounds()
 	{
-		Image image = Add<Image>("Glow");
+		Image image = Scene.Add<Image>("Glow");
 		FadeImage fade = image.gameObject.AddComponent<FadeImage>();
 		fade.timeStep = 0.5f;
 		fade.alphaStep = 0.25f;
@@ -27,7 +27,7 @@ public class ComponentTests : EngineTest
 	[Fact]
 	public void FadeSpriteDeactivatesWhenInvisible()
 	{
-		SpriteRenderer sprite = Add<SpriteRenderer>("Hint");
+		SpriteRenderer sprite = Scene.Add<SpriteRenderer>("Hint");
 		FadeSprite fade = sprite.gameObject.AddComponent<FadeSprite>();
 		fade.alphaStep = 0.5f;
 		fade.deactivateOnInvisible = true;
@@ -42,7 +42,7 @@ public class ComponentTests : EngineTest
 	[Fact]
 	public void ScrollMovesWithTouchAndEasesBackPastItsStart()
 	{
-		Scroll scroll = Add<Scroll>("Content");
+		Scroll scroll = Scene.Add<Scroll>("Content");
 		scroll.y = true;
 		scroll.speed = Screen.dpi;
 		Frames(1);
@@ -59,10 +59,10 @@ public class ComponentTests : EngineTest
 	[Fact]
 	public void TapOpensLinkOrSendsMessageOnlyWithACollider()
 	{
-		Link link = Add<Link>("Facebook");
+		Link link = Scene.Add<Link>("Facebook");
 		link.link = "https://facebook.example/tunnels";
-		ButtonSprite button = Add<ButtonSprite>("Reset");
-		button.messageObject = Add<GPS>("GPS").gameObject;
+		ButtonSprite button = Scene.Add<ButtonSprite>("Reset");
+		button.messageObject = Scene.Add<GPS>("GPS").gameObject;
 		button.message = "ClearLists";
 		GPS.speeds.Add(30);
 

@@ -34,14 +34,6 @@ public abstract class EngineTest
 			Host.Frame(deltaTime);
 	}
 
-	protected static T Add<T>(string name, GameObject parent = null) where T : Component, new()
-	{
-		GameObject g = new GameObject(name);
-		if (parent != null)
-			g.transform.SetParent(parent.transform);
-		return g.AddComponent<T>();
-	}
-
 	/// <summary>Moves the local time zone so that the local hour is this one.</summary>
 	protected static void LocalHour(int hour)
 	{

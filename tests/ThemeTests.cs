@@ -26,7 +26,7 @@ public class ThemeTests : EngineTest
 	[Fact]
 	public void DayNightTextSwitchesColourAndBack()
 	{
-		Text text = Add<Text>("Label");
+		Text text = Scene.Add<Text>("Label");
 		DayNightText dayNight = text.gameObject.AddComponent<DayNightText>();
 		LocalHour(2);
 		Frames(1);
@@ -39,9 +39,9 @@ public class ThemeTests : EngineTest
 	[Fact]
 	public void RegisteredPanelShowsOnlyForAValidEmail()
 	{
-		Image panel = Add<Image>("Registered");
+		Image panel = Scene.Add<Image>("Registered");
 		panel.gameObject.AddComponent<DisplayIfRegistered>().display = Display.Show;
-		GameObject child = Add<Text>("Thanks", panel.gameObject).gameObject;
+		GameObject child = Scene.Add<Text>("Thanks", panel.gameObject).gameObject;
 
 		PlayerPrefs.SetString("email", "driver@example.com");
 		Frames(1);
@@ -55,9 +55,9 @@ public class ThemeTests : EngineTest
 	[Fact]
 	public void OptOutPanelHidesWhenOptedOut()
 	{
-		Image panel = Add<Image>("OptIn");
+		Image panel = Scene.Add<Image>("OptIn");
 		panel.gameObject.AddComponent<DisplayIfOptOut>().display = Display.Hide;
-		GameObject child = Add<Text>("Ask", panel.gameObject).gameObject;
+		GameObject child = Scene.Add<Text>("Ask", panel.gameObject).gameObject;
 
 		Frames(1);
 		Assert.True(panel.enabled && child.activeSelf);

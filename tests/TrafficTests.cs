@@ -18,7 +18,7 @@ public class TrafficTests : ServerTest
 		Write("closures.txt", "MidtownEast|2000-01-01 00:00|2100-01-01 00:00");
 		for (int i = 0; i < zonesAndSpeeds.Length; i += 2)
 			Post(sendReport, "location", zonesAndSpeeds[i], "speed", zonesAndSpeeds[i + 1], "duration", "1");
-		Add<NetConnection>("Runner").StartCoroutine(TrafficReporter.GetTraffic());
+		Scene.Add<NetConnection>("Runner").StartCoroutine(TrafficReporter.GetTraffic());
 		Frames(8);
 	}
 

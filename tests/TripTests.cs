@@ -10,7 +10,7 @@ public class TripTests : ServerTest
 	{
 		Write("datapipes.txt", "http://datapipe.example/points.php");
 		TrafficReporter.dataPriority = priority;
-		Add<GPS>("GPS").ClearLists();
+		Scene.Add<GPS>("GPS").ClearLists();
 		GPS.lastZone = string.Empty;
 		// The position a second before the first fix, which GPS.Start takes as the last one.
 		GPS.lastLat = 36.96f;
@@ -61,7 +61,7 @@ public class TripTests : ServerTest
 		PlayerPrefs.SetInt("AverageSpeed", 25);
 		PlayerPrefs.SetInt("AverageDirection", 90);
 		Input.location.isEnabledByUser = false;
-		Add<GPS>("GPS");
+		Scene.Add<GPS>("GPS");
 		Frames(3);
 
 		Assert.Equal("MidtownWest", GPS.lastZone);
@@ -74,7 +74,7 @@ public class TripTests : ServerTest
 	{
 		TrafficReporter.hrbtWestSpeed = 42;
 		TrafficReporter.midtownEastClosed = 1;
-		Add<HistoricalData>("HistoricalData");
+		Scene.Add<HistoricalData>("HistoricalData");
 		Frames(1);
 		Assert.Empty(server.historicalData);
 
