@@ -97,8 +97,7 @@ namespace UnityEngine
 		public static void Tap(GameObject g)
 		{
 			if (g.activeInHierarchy && g.GetComponent<Collider2D>())
-				foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
-					b.Call("OnMouseDown");
+				g.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>Clicks the GUI button with this label on the next frame.</summary>
