@@ -82,7 +82,9 @@ public class Scene
 		ui.EventName = Field("EventName", ui.EventsUI);
 		ui.EventDetails = Field("EventDetails", ui.EventsUI);
 		events = Add<LoadEvents>("EventList", ui.EventsUI);
-		events.gameObject.AddComponent<Scroll>().y = true;
+		Scroll scroll = events.gameObject.AddComponent<Scroll>();
+		scroll.y = true;
+		scroll.speed = Screen.dpi;
 		events.EventListingPrefab = Prefab("EventListing", "Date", "Name", "Details");
 
 		// Used vehicles window; the toggles' names are the listing times.
@@ -127,10 +129,14 @@ public class Scene
 		DayNightImageSwitch logo = Add<Image>("Logo", canvas).gameObject.AddComponent<DayNightImageSwitch>();
 		logo.dayImage = Blank("logo-day");
 		logo.nightImage = Blank("logo-night");
-		DayNightSprite skyline = Add<SpriteRenderer>("Skyline", ui.TrafficSprites).gameObject.AddComponent<DayNightSprite>();
-		skyline.dayImage = Blank("skyline-day").texture;
+		logo.GetComponent<Image>().sprite = logo.dayImage;
+		SpriteRenderer skylineRenderer = Add<SpriteRenderer>("Skyline", ui.TrafficSprites);
+		DayNightSprite skyline = skylineRenderer.gameObject.AddComponent<DayNightSprite>();
+		skylineRenderer.sprite = Blank("skyline-day");
+		skyline.dayImage = skylineRenderer.sprite.texture;
 		skyline.nightImage = Blank("skyline-night").texture;
-		Add<Text>("Title", canvas).gameObject.AddComponent<DayNightText>();
+		DayNightText title = Add<Text>("Title", canvas).gameObject.AddComponent<DayNightText>();
+		title.GetComponent<Text>().color = title.dayColor;
 		Add<DayNightButtonText>("ButtonText", canvas);
 		ui.EventName.gameObject.AddComponent<DayNightInputFieldText>();
 		ui.EventName.gameObject.AddComponent<DayNightInputFieldPlaceholder>();

@@ -135,7 +135,7 @@ namespace UnityEngine
 				case Button _: return "button";
 				case BoxCollider2D _: return "tappable";
 				case GUITexture t: return "texture " + (t.texture ? t.texture.width + "x" + t.texture.height : "none");
-				default: return null;
+				default: return c.GetType().Name == "Scroll" ? "at " + c.transform.position : null;
 			}
 		}
 
