@@ -82,7 +82,7 @@ public class GPS : MonoBehaviour {
         {
             lastReportTime = DateTime.Parse(PlayerPrefs.GetString("LastReportTime"));
         }
-        int reportGap = (DateTime.Now - lastReportTime).Minutes;
+        int reportGap = (int)(DateTime.Now - lastReportTime).TotalMinutes;
         int maxGap = TrafficReporter.trafficReportTimeout;        
         if (reportGap <= maxGap)
         {
@@ -111,7 +111,9 @@ public class GPS : MonoBehaviour {
             }
         }      
 
-       	StartCoroutine(GetDataPipes());
+       	if (!fetchingDataPipes) {
+            StartCoroutine(GetDataPipes());
+        }
         lastDataPipeTime = Time.time;
 	}
 
@@ -193,7 +195,7 @@ public class GPS : MonoBehaviour {
                     lastSpeedsCount = speeds.Count;
                     averageSpeed = speeds.Sum() / speeds.Count;
                     averageLocation = new Vector2(locations.Sum(l => l.x), locations.Sum(l => l.y)) / locations.Count;
-                    averageDirection = directions.Sum() / directions.Count;
+                    averageDirection = (rad2deg(Math.Atan2(directions.Sum(d => Math.Sin(deg2rad(d))), directions.Sum(d => Math.Cos(deg2rad(d))))) + 360) % 360;
 
                     Debug.Log("Average Location = " + Scale (Locations.center, averageLocation, scalar) + "\nAverage Speed = " + averageSpeed + "\nHeading = " + direction + "\nTime = " + enterTime.ToString("yyyy-MM-dd HH:mm:ss") + "\nDuration = " + duration);
 
@@ -262,7 +264,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }
                             if (uploadData) {
-                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), duration.Minutes.ToString ()));
+                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), ((int)duration.TotalMinutes).ToString ()));
                             }
                         }
 
@@ -279,7 +281,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }
                             if (uploadData) {
-                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), duration.Minutes.ToString ()));
+                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), ((int)duration.TotalMinutes).ToString ()));
                             }
                         }
 
@@ -296,7 +298,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }
                             if (uploadData) {
-                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), duration.Minutes.ToString ()));
+                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), ((int)duration.TotalMinutes).ToString ()));
                             }
                         }
 
@@ -313,7 +315,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }
                             if (uploadData) {
-                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), duration.Minutes.ToString ()));
+                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), ((int)duration.TotalMinutes).ToString ()));
                             }
                         }
 
@@ -330,7 +332,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }
                             if (uploadData) {
-                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), duration.Minutes.ToString ()));
+                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), ((int)duration.TotalMinutes).ToString ()));
                             }
                         }
 
@@ -347,7 +349,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }
                             if (uploadData) {
-                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), duration.Minutes.ToString ()));
+                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), ((int)duration.TotalMinutes).ToString ()));
                             }
                         }
 
@@ -364,7 +366,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }
                             if (uploadData) {
-                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), duration.Minutes.ToString ()));
+                                StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), ((int)duration.TotalMinutes).ToString ()));
                             }
                         }
 
@@ -381,7 +383,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }
                             if (uploadData) {
-                                StartCoroutine(SendTrafficReport(lastZone, averageSpeed.ToString(), HeadingString(averageDirection), duration.Minutes.ToString()));
+                                StartCoroutine(SendTrafficReport(lastZone, averageSpeed.ToString(), HeadingString(averageDirection), ((int)duration.TotalMinutes).ToString()));
                             }
                         }           
 
@@ -396,7 +398,7 @@ public class GPS : MonoBehaviour {
                                 duration = DateTime.Now - enterTime;
                             }                        
                             if (uploadData && !production) {
-                                StartCoroutine(SendTrafficReport("HR", averageSpeed.ToString(), HeadingString(averageDirection), duration.Minutes.ToString()));
+                                StartCoroutine(SendTrafficReport("HR", averageSpeed.ToString(), HeadingString(averageDirection), ((int)duration.TotalMinutes).ToString()));
                             }
                         }             
                     }
@@ -406,12 +408,12 @@ public class GPS : MonoBehaviour {
                 lastLat = newLat;
                 lastLng = newLng;
                 lastTime = currentGpsTimestamp;
-                int minutes = (DateTime.Now - lastReportTime).Minutes;
+                int minutes = (int)(DateTime.Now - lastReportTime).TotalMinutes;
                 int minTime = TrafficReporter.trafficReportTimeout - 1;
                 int maxTime = TrafficReporter.trafficReportTimeout;
 			    if (minutes >= minTime && minutes <= maxTime && speed < 5 && lastZone != "HR" && lastZone != string.Empty && uploadData) {
 				    duration = DateTime.Now - enterTime;
-                    StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), duration.Minutes.ToString ()));
+                    StartCoroutine (SendTrafficReport (lastZone, averageSpeed.ToString (), HeadingString (averageDirection), ((int)duration.TotalMinutes).ToString ()));
                 }
             }
         }
@@ -419,7 +421,7 @@ public class GPS : MonoBehaviour {
 
     public void TrimLists() {
         if (speeds.Count >= 1000) {
-            speeds.RemoveRange(990, 10);
+            speeds.RemoveRange(0, 10);
             lastSpeedsCount = speeds.Count;
         }
 
@@ -451,8 +453,8 @@ public class GPS : MonoBehaviour {
 				Debug.Log("Get Data Pipe Count - " + www.text);
 			}
 
-			if (www.text != string.Empty) {
-				int dataPipeCount = Convert.ToInt16(www.text);
+			int dataPipeCount;
+			if (www.error == null && int.TryParse(www.text, out dataPipeCount)) {
 				Debug.Log ("dataPipeCount = " + dataPipeCount);
 				dataPipeURLs.Clear();
 
@@ -466,16 +468,14 @@ public class GPS : MonoBehaviour {
 
 						if (www.error == null) {
 							Debug.Log("Get Data Pipe - " + www.text);
+							dataPipeURLs.Add(www.text);
 						}
-
-						dataPipeURLs.Add(www.text);
 					}
 				}
-
-				fetchingDataPipes = false;
-				Debug.Log ("fetchingDataPipes End = " + fetchingDataPipes);
 			}
 		}
+		fetchingDataPipes = false;
+		Debug.Log ("fetchingDataPipes End = " + fetchingDataPipes);
 	}
 
 	public IEnumerator SendDataPipe(string url, double timestamp, double gpsTimestamp, double gpsLat, double gpsSpeed, double gpsLong, double gpsAlt, int gpsAccuracy) {
@@ -544,7 +544,7 @@ public class GPS : MonoBehaviour {
     }
 
     public static bool HeadingNorth(double angle) {
-        if (angle > 315 || angle < 45) {
+        if (angle >= 315 || angle < 45) {
             return true;
         }
 
@@ -552,7 +552,7 @@ public class GPS : MonoBehaviour {
     }
 
     public static bool HeadingEast(double angle) {
-        if (angle > 45 && angle < 135) {
+        if (angle >= 45 && angle < 135) {
             return true;
         }
 
@@ -560,7 +560,7 @@ public class GPS : MonoBehaviour {
     }
 
     public static bool HeadingSouth(double angle) {
-        if (angle > 135 && angle < 225) {
+        if (angle >= 135 && angle < 225) {
             return true;
         }
 
@@ -568,7 +568,7 @@ public class GPS : MonoBehaviour {
     }
 
     public static bool HeadingWest(double angle) {
-        if (angle > 225 && angle < 315) {
+        if (angle >= 225 && angle < 315) {
             return true;
         }
 

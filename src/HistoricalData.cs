@@ -52,7 +52,7 @@ public class HistoricalData : MonoBehaviour {
 				yield return www;
 				// The log string only grows, one entry per quarter hour, for the life of the
 				// component.
-				log += "\n" + www.text;
+				log += "\n" + (www.error ?? www.text);
 				Debug.Log (log);
 
 				// Measured after the request finishes, so a slow response does not push later

@@ -28,7 +28,7 @@ public class LoadVehicles : MonoBehaviour {
         Debug.Log(www.text);
         if(www.error == null && !www.text.Contains("No used vehicles!")) {
             var responses = www.text.Split("\n"[0]);
-            for(int i = 0; i < responses.Length; i+=5) {
+            for(int i = 0; i + 4 < responses.Length; i+=5) {
                 if(responses[i] != string.Empty) {
                     UsedVehicleListing l = new UsedVehicleListing();
                     l.year = responses[i];

@@ -141,7 +141,7 @@ public class Sponsor : MonoBehaviour{
 				spriteSponsor = UnityEngine.Sprite.Create(imageSponsor, new Rect(0, 0, imageSponsor.width, imageSponsor.height), new Vector2(0.5f, 0.5f));
 				spriteRenderer.sprite = spriteSponsor;
 				
-				if(click)
+				if(click && GetComponent<BoxCollider2D>() == null)
 					gameObject.AddComponent<BoxCollider2D>();
 			}
 		}

@@ -112,7 +112,7 @@ public static class TrafficReporter {
 		
 		// Clears all eight levels and reports so that a fresh pass does not show the previous
 		// pass's data.
-		if(www2.error == null || www3 == null){
+		if(www2.error == null || www3.error == null){
 			hamptonRoadsBridgeTunnelTrafficWest = TrafficType.none;
 			hamptonRoadsBridgeTunnelReportWest = string.Empty;
 			hamptonRoadsBridgeTunnelTrafficEast = TrafficType.none;

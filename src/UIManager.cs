@@ -265,7 +265,7 @@ public class UIManager : MonoBehaviour {
 		yield return www;
 		CrossEtcetera.LoadingHide();
         Debug.Log(www.text);
-        if(www.text != string.Empty) {
+        if(www.error == null && www.text != string.Empty) {
             EventMonth.text = string.Empty;
             EventDay.text = string.Empty;
             EventYear.text = string.Empty;
@@ -278,6 +278,8 @@ public class UIManager : MonoBehaviour {
             var loadEvents = FindObjectOfType<LoadEvents>();
             StartCoroutine(loadEvents.DoLoadEvents());
             SubmitEventText.text = "Submit Event!";
+        } else if(www.error != null) {
+            CrossEtcetera.Alert(new string[] {"Submit failed!", "Something went wrong!", "OK"});
         }
     }
 
@@ -384,7 +386,7 @@ public class UIManager : MonoBehaviour {
 		yield return www;
 		CrossEtcetera.LoadingHide();
         Debug.Log(www.text);
-        if(www.text != string.Empty) {
+        if(www.error == null && www.text != string.Empty) {
             Year.text = string.Empty;
             Make.text = string.Empty;
             Model.text = string.Empty;
@@ -396,6 +398,8 @@ public class UIManager : MonoBehaviour {
             var loadVehicles = FindObjectOfType<LoadVehicles>();
             StartCoroutine(loadVehicles.DoLoadVehicles());
             SubmitUsedVehicleText.text = "Submit Vehicle!";
+        } else if(www.error != null) {
+            CrossEtcetera.Alert(new string[] {"Submit failed!", "Something went wrong!", "OK"});
         }
     }
 

@@ -30,7 +30,8 @@ public class WebImageTest : MonoBehaviour {
 
         Debug.Log(www.size);
 
-        GetComponent<GUITexture>().texture = www.texture;
+        if(www.error == null)
+            GetComponent<GUITexture>().texture = www.texture;
 
         Debug.Log(www.bytes.Length);
     }

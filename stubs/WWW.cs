@@ -1,5 +1,5 @@
 // Stand-in for Unity's WWW and WWWForm (namespace UnityEngine): the request is made when the WWW is
-// made, with HttpClient and its default proxy.
+// made, with HttpClient and its default proxy, and fails while the device is offline.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -21,6 +21,8 @@ namespace UnityEngine
 			this.url = url;
 			try
 			{
+				if (Application.internetReachability == NetworkReachability.NotReachable)
+					throw new HttpRequestException("No Internet connection");
 				client = client ?? new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 				HttpResponseMessage response = form == null ? client.GetAsync(url).Result : client.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result;
 				bytes = response.Content.ReadAsByteArrayAsync().Result;

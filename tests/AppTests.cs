@@ -72,6 +72,8 @@ public class AppTests : ServerTest
 
 		Host.SetReachability(NetworkReachability.NotReachable);
 		Frames(3);
+		Host.SetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		Frames(3);
 		Host.Tap(sponsor.gameObject);
 		Assert.Equal(1, server.sponsorClicks["Tires app"]);
 		Assert.DoesNotContain("market:", Host.Screen());

@@ -10,7 +10,7 @@ public class GpsRuleTests : EngineTest
 		Assert.Equal("East", GPS.HeadingString(90));
 		Assert.Equal("South", GPS.HeadingString(180));
 		Assert.Equal("West", GPS.HeadingString(270));
-		Assert.Equal(string.Empty, GPS.HeadingString(45));
+		Assert.Equal("East", GPS.HeadingString(45));
 	}
 
 	[Fact]

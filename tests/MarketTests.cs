@@ -19,6 +19,8 @@ public class MarketTests : ServerTest
 		Post("http://www.app-server.example/events/SaveEvent.php", "eventYear", nextYear.ToString(), "eventMonth", "3", "eventDay", "7", "name", "Boat show", "details", "At the harbor");
 		Post("http://www.app-server.example/usedvehicles/SaveUsedVehicle.php", "year", "2015", "make", "Ford", "model", "F-150", "vehicleDetails", "Low miles",
 			"contactInfo", "757-555-0100", "endListingYear", nextYear.ToString(), "endListingMonth", "1", "endListingDay", "1");
+		Post("http://www.app-server.example/usedvehicles/SaveUsedVehicle.php", "year", "2009", "make", "Mazda", "model", "3", "vehicleDetails", "New tires\nOne owner",
+			"contactInfo", "757-555-0199", "endListingYear", nextYear.ToString(), "endListingMonth", "2", "endListingDay", "1");
 		Scene scene = StartScene();
 
 		Click("QuestionMark");
@@ -29,7 +31,7 @@ public class MarketTests : ServerTest
 		Assert.Equal("At the harbor", Row(scene.events, 0, "Details"));
 
 		Click("NextEvents");
-		Assert.Equal(1, scene.vehicles.transform.childCount);
+		Assert.Equal(2, scene.vehicles.transform.childCount);
 		Assert.Equal("2015 Ford F-150", Row(scene.vehicles, 0, "YearMakeModel"));
 		Assert.Equal("757-555-0100", Row(scene.vehicles, 0, "ContactInfo"));
 	}
@@ -77,6 +79,17 @@ public class MarketTests : ServerTest
 
 		Assert.Empty(server.events);
 		Assert.Equal("4", scene.ui.EventDay.text);
+		Assert.Equal(string.Empty, scene.ui.Prompt.text);
+	}
+
+	[Fact]
+	public void EventSubmittedOfflineAlertsAndKeepsItsFields()
+	{
+		Host.SetReachability(NetworkReachability.NotReachable);
+		Scene scene = SubmitEvent("Fireworks");
+
+		Assert.Contains("Alert: Submit failed!", Host.Screen());
+		Assert.Equal("Fireworks", scene.ui.EventName.text);
 		Assert.Equal(string.Empty, scene.ui.Prompt.text);
 	}
 
