@@ -206,16 +206,16 @@ public static class TrafficReporter {
 							report = report.Replace(" and ", " to ");
 							
 							// check to see if the tunnel is within our traffic reporting radii
-							bool overlapsHRBTWest = (Locations.hrbtWest.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar))) || (Locations.hrbtEast.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar)))
+							bool overlapsHRBT = (Locations.hrbtWest.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar))) || (Locations.hrbtEast.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar)))
 													|| (TrafficReporter.rectHamptonRoadsBridgeTunnelEast.Contains(v) || TrafficReporter.rectHamptonRoadsBridgeTunnelWest.Contains(v));
 							// MM is matched on north/south rather than east/west. Southbound feeds
 							// the East fields and northbound feeds the West fields, matching the
 							// "MM S/B" and "MM N/B" closure text.
-							bool overlapsMMEast = (Locations.mmWest.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar))) || (Locations.mmEast.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar)))
+							bool overlapsMM = (Locations.mmWest.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar))) || (Locations.mmEast.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar)))
 													|| (rectMonitorMerrimacTunnelEast.Contains(v) || rectMonitorMerrimacTunnelWest.Contains(v));
-							bool overlapsDowntownWest = (Locations.downtownWest.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar))) || (Locations.downtownEast.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar)))
+							bool overlapsDowntown = (Locations.downtownWest.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar))) || (Locations.downtownEast.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar)))
 													|| (rectDowntownTunnelEast.Contains(v) || rectDowntownTunnelWest.Contains(v));
-							bool overlapsMidtownWest = (Locations.midtownWest.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar))) || (Locations.midtownEast.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar)))
+							bool overlapsMidtown = (Locations.midtownWest.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar))) || (Locations.midtownEast.OverlapPoint(GPS.Scale(Locations.center, v, GPS.scalar)))
 													|| (rectMidtownTunnelEast.Contains(v) || rectMidtownTunnelWest.Contains(v));
 	
 							// check to see if the traffic incident is Eastbound or Westbound
@@ -231,7 +231,7 @@ public static class TrafficReporter {
 												mqReport.parameterizedDescription.direction == "Both";
 							
 							// if the traffic incident falls within our locations and the direction of travel is occuring in a direction we are reporting on then update the report strings and traffic levels
-							if(overlapsHRBTWest){
+							if(overlapsHRBT){
 								// Incidents are applied in list order. A later incident for the
 								// same tunnel direction replaces an earlier one's level and text.
 								if(eastBound){
@@ -245,7 +245,7 @@ public static class TrafficReporter {
 									TrafficReporter.hamptonRoadsBridgeTunnelReportWest = TrafficReporter.hamptonRoadsBridgeTunnelReportWest.Length <= max ? TrafficReporter.hamptonRoadsBridgeTunnelReportWest : TrafficReporter.hamptonRoadsBridgeTunnelReportWest.Substring(0,TrafficReporter.hamptonRoadsBridgeTunnelReportWest.LastIndexOf(" "));
 								}
 							}
-							if(overlapsMMEast){
+							if(overlapsMM){
 								if(southBound){
 									TrafficReporter.monitorMerrimacTunnelTrafficEast = tt;
 									TrafficReporter.monitorMerrimacTunnelReportEast = report.Length <= max ? report : report.Substring(0,max);
@@ -258,7 +258,7 @@ public static class TrafficReporter {
 									TrafficReporter.monitorMerrimacTunnelReportWest = TrafficReporter.monitorMerrimacTunnelReportWest.Length <= max ? TrafficReporter.monitorMerrimacTunnelReportWest : TrafficReporter.monitorMerrimacTunnelReportWest.Substring(0,TrafficReporter.monitorMerrimacTunnelReportWest.LastIndexOf(" "));
 								}
 							}
-							if(overlapsDowntownWest){
+							if(overlapsDowntown){
 								if(eastBound){
 									TrafficReporter.downtownTunnelTrafficEast = tt;
 									TrafficReporter.downtownTunnelReportEast = report.Length <= max ? report : report.Substring(0,max);
@@ -272,7 +272,7 @@ public static class TrafficReporter {
 
 								}
 							}
-							if(overlapsMidtownWest){
+							if(overlapsMidtown){
 								if(eastBound){
 									TrafficReporter.midtownTunnelTrafficEast = tt;
 									TrafficReporter.midtownTunnelReportEast = report.Length < max ? report : report.Substring(0,max);
@@ -316,8 +316,8 @@ public static class TrafficReporter {
 			numReportsRequired = Convert.ToInt32(tunnelTraffic[2]);	
 			displayDuration = Convert.ToInt32(tunnelTraffic[3]);
 						
-			double dividend;
-			double remainder;
+			double averageSpeed;
+			double averageDuration;
 			
 			int index = 0;
 			int startIndex = 4;
@@ -335,33 +335,33 @@ public static class TrafficReporter {
 					// if the current native strings have enough reports to overwrite a report
 					if(Convert.ToInt32(tunnelTraffic[index]) > numReportsRequired){
 						// get the average speed for this tunnel direction
-						dividend = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
+						averageSpeed = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
 						
 						// get the average clear time for this tunnel
-						remainder = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
+						averageDuration = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
 						
 						// assign HRBT West Speed, which is only needed for updating a widget without applying too much logic
-						hrbtWestSpeed = (int)dividend; 
+						hrbtWestSpeed = (int)averageSpeed; 
 						
 						// if the average speed is 50 mph or lower, post a report
-						if(dividend <= 50){
-							hamptonRoadsBridgeTunnelReportWest = ((int)dividend)+"mph "+((displayDuration == 0) ? string.Empty : ((int)remainder)+"min")+" HRBT W/B";
+						if(averageSpeed <= 50){
+							hamptonRoadsBridgeTunnelReportWest = ((int)averageSpeed)+"mph "+((displayDuration == 0) ? string.Empty : ((int)averageDuration)+"min")+" HRBT W/B";
 						}
 						else{
 							hamptonRoadsBridgeTunnelReportWest = string.Empty;
 						}
 						
 						// assign traffic meters based on the average speeds
-						if(dividend >= 55){
+						if(averageSpeed >= 55){
 							hamptonRoadsBridgeTunnelTrafficWest = TrafficType.none;
 						}
-						if(dividend < 55 && dividend >= 35){
+						if(averageSpeed < 55 && averageSpeed >= 35){
 							hamptonRoadsBridgeTunnelTrafficWest = TrafficType.light;
 						}
-						if(dividend < 35 && dividend >= 15){
+						if(averageSpeed < 35 && averageSpeed >= 15){
 							hamptonRoadsBridgeTunnelTrafficWest = TrafficType.medium;
 						}
-						if(dividend < 15 && dividend >= 0){
+						if(averageSpeed < 15 && averageSpeed >= 0){
 							hamptonRoadsBridgeTunnelTrafficWest = TrafficType.heavy;
 						}
 					}
@@ -372,28 +372,28 @@ public static class TrafficReporter {
 					index = startIndex + fieldsPerTunnel;
 					
 					if(Convert.ToInt32(tunnelTraffic[index]) > numReportsRequired){
-						dividend = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
-						remainder = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
+						averageSpeed = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
+						averageDuration = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
 						
-						hrbtEastSpeed = (int)dividend;
+						hrbtEastSpeed = (int)averageSpeed;
 
-						if(dividend <= 50){
-							hamptonRoadsBridgeTunnelReportEast = ((int)dividend)+"mph "+((displayDuration == 0) ? string.Empty : ((int)remainder)+"min")+" HRBT E/B";
+						if(averageSpeed <= 50){
+							hamptonRoadsBridgeTunnelReportEast = ((int)averageSpeed)+"mph "+((displayDuration == 0) ? string.Empty : ((int)averageDuration)+"min")+" HRBT E/B";
 						}
 						else{
 							hamptonRoadsBridgeTunnelReportEast = string.Empty;
 						}
 						
-						if(dividend >= 55){
+						if(averageSpeed >= 55){
 							hamptonRoadsBridgeTunnelTrafficEast = TrafficType.none;
 						}
-						if(dividend < 55 && dividend >= 35){
+						if(averageSpeed < 55 && averageSpeed >= 35){
 							hamptonRoadsBridgeTunnelTrafficEast = TrafficType.light;
 						}
-						if(dividend < 35 && dividend >= 15){
+						if(averageSpeed < 35 && averageSpeed >= 15){
 							hamptonRoadsBridgeTunnelTrafficEast = TrafficType.medium;
 						}
-						if(dividend < 15 && dividend >= 0){
+						if(averageSpeed < 15 && averageSpeed >= 0){
 							hamptonRoadsBridgeTunnelTrafficEast = TrafficType.heavy;
 						}
 					}
@@ -403,28 +403,28 @@ public static class TrafficReporter {
 					index = startIndex + fieldsPerTunnel*2;
 					
 					if(Convert.ToInt32(tunnelTraffic[index]) > numReportsRequired){
-						dividend = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
-						remainder = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
+						averageSpeed = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
+						averageDuration = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
 					
-						mmWestSpeed = (int)dividend;
+						mmWestSpeed = (int)averageSpeed;
 
-						if(dividend <= 50){
-							monitorMerrimacTunnelReportWest = ((int)dividend)+"mph "+((displayDuration == 0) ? string.Empty : ((int)remainder)+"min")+" MM W/B";
+						if(averageSpeed <= 50){
+							monitorMerrimacTunnelReportWest = ((int)averageSpeed)+"mph "+((displayDuration == 0) ? string.Empty : ((int)averageDuration)+"min")+" MM W/B";
 						}
 						else{
 							monitorMerrimacTunnelReportWest = string.Empty;
 						}
 						
-						if(dividend >= 55){
+						if(averageSpeed >= 55){
 							monitorMerrimacTunnelTrafficWest = TrafficType.none;
 						}
-						if(dividend < 55 && dividend >= 35){
+						if(averageSpeed < 55 && averageSpeed >= 35){
 							monitorMerrimacTunnelTrafficWest = TrafficType.light;
 						}
-						if(dividend < 35 && dividend >= 15){
+						if(averageSpeed < 35 && averageSpeed >= 15){
 							monitorMerrimacTunnelTrafficWest = TrafficType.medium;
 						}
-						if(dividend < 15 && dividend >= 0){
+						if(averageSpeed < 15 && averageSpeed >= 0){
 							monitorMerrimacTunnelTrafficWest = TrafficType.heavy;
 						}
 					}
@@ -433,28 +433,28 @@ public static class TrafficReporter {
 					index = startIndex + fieldsPerTunnel*3;
 					
 					if(Convert.ToInt32(tunnelTraffic[index]) > numReportsRequired){
-						dividend = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
-						remainder = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
+						averageSpeed = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
+						averageDuration = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
 
-						mmEastSpeed = (int)dividend;
+						mmEastSpeed = (int)averageSpeed;
 					
-						if(dividend <= 50){
-							monitorMerrimacTunnelReportEast = ((int)dividend)+"mph "+((displayDuration == 0) ? string.Empty : ((int)remainder)+"min")+" MM E/B";
+						if(averageSpeed <= 50){
+							monitorMerrimacTunnelReportEast = ((int)averageSpeed)+"mph "+((displayDuration == 0) ? string.Empty : ((int)averageDuration)+"min")+" MM E/B";
 						}
 						else{
 							monitorMerrimacTunnelReportEast = string.Empty;
 						}
 						
-						if(dividend >= 55){
+						if(averageSpeed >= 55){
 							monitorMerrimacTunnelTrafficEast = TrafficType.none;
 						}
-						if(dividend < 55 && dividend >= 35){
+						if(averageSpeed < 55 && averageSpeed >= 35){
 							monitorMerrimacTunnelTrafficEast = TrafficType.light;
 						}
-						if(dividend < 35 && dividend >= 15){
+						if(averageSpeed < 35 && averageSpeed >= 15){
 							monitorMerrimacTunnelTrafficEast = TrafficType.medium;
 						}
-						if(dividend < 15 && dividend >= 0){
+						if(averageSpeed < 15 && averageSpeed >= 0){
 							monitorMerrimacTunnelTrafficEast = TrafficType.heavy;
 						}
 					}
@@ -463,30 +463,30 @@ public static class TrafficReporter {
 					index = startIndex + fieldsPerTunnel*4;
 					
 					if(Convert.ToInt32(tunnelTraffic[index]) > numReportsRequired){
-						dividend = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
-						remainder = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
+						averageSpeed = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
+						averageDuration = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
 
-						downtownWestSpeed = (int)dividend;
+						downtownWestSpeed = (int)averageSpeed;
 					
 						// The Downtown and Midtown tunnels post text only at 30 mph or below, and
 						// their light band starts at 30 instead of 35.
-						if(dividend <= 30){
-							downtownTunnelReportWest = ((int)dividend)+"mph "+((displayDuration == 0) ? string.Empty : ((int)remainder)+"min")+" Downtown W/B";
+						if(averageSpeed <= 30){
+							downtownTunnelReportWest = ((int)averageSpeed)+"mph "+((displayDuration == 0) ? string.Empty : ((int)averageDuration)+"min")+" Downtown W/B";
 						}
 						else{
 							downtownTunnelReportWest = string.Empty;
 						}
 						
-						if(dividend >= 55){
+						if(averageSpeed >= 55){
 							downtownTunnelTrafficWest = TrafficType.none;
 						}
-						if(dividend < 55 && dividend >= 30){
+						if(averageSpeed < 55 && averageSpeed >= 30){
 							downtownTunnelTrafficWest = TrafficType.light;
 						}
-						if(dividend < 30 && dividend >= 15){
+						if(averageSpeed < 30 && averageSpeed >= 15){
 							downtownTunnelTrafficWest = TrafficType.medium;
 						}
-						if(dividend < 15 && dividend >= 0){
+						if(averageSpeed < 15 && averageSpeed >= 0){
 							downtownTunnelTrafficWest = TrafficType.heavy;
 						}
 					}
@@ -496,28 +496,28 @@ public static class TrafficReporter {
 					index = startIndex + fieldsPerTunnel*5;
 					
 					if(Convert.ToInt32(tunnelTraffic[index]) > numReportsRequired){
-						dividend = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
-						remainder = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
+						averageSpeed = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
+						averageDuration = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
 						
-						downtownEastSpeed = (int)dividend;
+						downtownEastSpeed = (int)averageSpeed;
 
-						if(dividend <= 30){
-							downtownTunnelReportEast = ((int)dividend)+"mph "+((displayDuration == 0) ? string.Empty : ((int)remainder)+"min")+" Downtown E/B";
+						if(averageSpeed <= 30){
+							downtownTunnelReportEast = ((int)averageSpeed)+"mph "+((displayDuration == 0) ? string.Empty : ((int)averageDuration)+"min")+" Downtown E/B";
 						}
 						else{
 							downtownTunnelReportEast = string.Empty;
 						}
 						
-						if(dividend >= 55){
+						if(averageSpeed >= 55){
 							downtownTunnelTrafficEast = TrafficType.none;
 						}
-						if(dividend < 55 && dividend >= 30){
+						if(averageSpeed < 55 && averageSpeed >= 30){
 							downtownTunnelTrafficEast = TrafficType.light;
 						}
-						if(dividend < 30 && dividend >= 15){
+						if(averageSpeed < 30 && averageSpeed >= 15){
 							downtownTunnelTrafficEast = TrafficType.medium;
 						}
-						if(dividend < 15 && dividend >= 0){
+						if(averageSpeed < 15 && averageSpeed >= 0){
 							downtownTunnelTrafficEast = TrafficType.heavy;
 						}
 					}
@@ -526,28 +526,28 @@ public static class TrafficReporter {
 					index = startIndex + fieldsPerTunnel*6;
 					
 					if(Convert.ToInt32(tunnelTraffic[index]) > numReportsRequired){
-						dividend = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
-						remainder = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
+						averageSpeed = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
+						averageDuration = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
 					
-						midtownWestSpeed = (int)dividend;
+						midtownWestSpeed = (int)averageSpeed;
 
-						if(dividend <= 30){
-							midtownTunnelReportWest = ((int)dividend)+"mph "+((displayDuration == 0) ? string.Empty : ((int)remainder)+"min")+" Midtown W/B";
+						if(averageSpeed <= 30){
+							midtownTunnelReportWest = ((int)averageSpeed)+"mph "+((displayDuration == 0) ? string.Empty : ((int)averageDuration)+"min")+" Midtown W/B";
 						}
 						else{
 							midtownTunnelReportWest = string.Empty;
 						}
 						
-						if(dividend >= 55){
+						if(averageSpeed >= 55){
 							midtownTunnelTrafficWest = TrafficType.none;
 						}
-						if(dividend < 55 && dividend >= 30){
+						if(averageSpeed < 55 && averageSpeed >= 30){
 							midtownTunnelTrafficWest = TrafficType.light;
 						}
-						if(dividend < 30 && dividend >= 15){
+						if(averageSpeed < 30 && averageSpeed >= 15){
 							midtownTunnelTrafficWest = TrafficType.medium;
 						}
-						if(dividend < 15 && dividend >= 0){
+						if(averageSpeed < 15 && averageSpeed >= 0){
 							midtownTunnelTrafficWest = TrafficType.heavy;
 						}
 					}
@@ -556,28 +556,28 @@ public static class TrafficReporter {
 					index = startIndex + fieldsPerTunnel*7;
 					
 					if(Convert.ToInt32(tunnelTraffic[index]) > numReportsRequired){
-						dividend = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
-						remainder = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
+						averageSpeed = Convert.ToDouble(tunnelTraffic[index + 1]) / Convert.ToDouble(tunnelTraffic[index]);
+						averageDuration = (Convert.ToDouble(tunnelTraffic[index + 2]) / Convert.ToDouble(tunnelTraffic[index])) + 1;
 						
-						midtownEastSpeed = (int)dividend;
+						midtownEastSpeed = (int)averageSpeed;
 
-						if(dividend <= 30){
-							midtownTunnelReportEast = ((int)dividend)+"mph "+((displayDuration == 0) ? string.Empty : ((int)remainder)+"min")+" Midtown E/B";
+						if(averageSpeed <= 30){
+							midtownTunnelReportEast = ((int)averageSpeed)+"mph "+((displayDuration == 0) ? string.Empty : ((int)averageDuration)+"min")+" Midtown E/B";
 						}
 						else{
 							midtownTunnelReportEast = string.Empty;
 						}
 						
-						if(dividend >= 55){
+						if(averageSpeed >= 55){
 							midtownTunnelTrafficEast = TrafficType.none;
 						}
-						if(dividend < 55 && dividend >= 30){
+						if(averageSpeed < 55 && averageSpeed >= 30){
 							midtownTunnelTrafficEast = TrafficType.light;
 						}
-						if(dividend < 30 && dividend >= 15){
+						if(averageSpeed < 30 && averageSpeed >= 15){
 							midtownTunnelTrafficEast = TrafficType.medium;
 						}
-						if(dividend < 15 && dividend >= 0){
+						if(averageSpeed < 15 && averageSpeed >= 0){
 							midtownTunnelTrafficEast = TrafficType.heavy;
 						}
 					}
