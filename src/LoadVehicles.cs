@@ -30,13 +30,13 @@ public class LoadVehicles : MonoBehaviour {
             var responses = www.text.Split("\n"[0]);
             for(int i = 0; i + 4 < responses.Length; i+=5) {
                 if(responses[i] != string.Empty) {
-                    UsedVehicleListing l = new UsedVehicleListing();
-                    l.year = responses[i];
-                    l.make = responses[i + 1];
-                    l.model = responses[i + 2];
-                    l.vehicleDetails = responses[i + 3];
-                    l.contactInfo = responses[i + 4];
-                    usedVehicleListings.Add(l);
+                    UsedVehicleListing listing = new UsedVehicleListing();
+                    listing.year = responses[i];
+                    listing.make = responses[i + 1];
+                    listing.model = responses[i + 2];
+                    listing.vehicleDetails = responses[i + 3];
+                    listing.contactInfo = responses[i + 4];
+                    usedVehicleListings.Add(listing);
                 }
             }
         }
@@ -46,12 +46,12 @@ public class LoadVehicles : MonoBehaviour {
 			usedVehiclePrefabs.Add(go);
 			go.transform.SetParent(this.transform);
             go.transform.localPosition = new Vector3(0f, k * -300, 0f);
-            var t1 = go.transform.FindChild("YearMakeModel").GetComponent<UnityEngine.UI.Text>();
-            t1.text = listing.year + " " + listing.make + " " + listing.model;
-			var t2 = go.transform.FindChild("VehicleDetails").GetComponent<UnityEngine.UI.Text>();
-			t2.text = listing.vehicleDetails;
-			var t3 = go.transform.FindChild("ContactInfo").GetComponent<UnityEngine.UI.Text>();
-			t3.text = listing.contactInfo;
+            var yearMakeModelText = go.transform.FindChild("YearMakeModel").GetComponent<UnityEngine.UI.Text>();
+            yearMakeModelText.text = listing.year + " " + listing.make + " " + listing.model;
+			var vehicleDetailsText = go.transform.FindChild("VehicleDetails").GetComponent<UnityEngine.UI.Text>();
+			vehicleDetailsText.text = listing.vehicleDetails;
+			var contactInfoText = go.transform.FindChild("ContactInfo").GetComponent<UnityEngine.UI.Text>();
+			contactInfoText.text = listing.contactInfo;
 			k++;
         }
     }
