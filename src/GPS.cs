@@ -576,12 +576,11 @@ public class GPS : MonoBehaviour {
     }
 
     public static DateTime ConvertFromUnixTimestamp(double timestamp) {
-        return new DateTime(1970, 1, 1, 0, 0, 0, 0).AddSeconds(timestamp);
+        return epochStart.AddSeconds(timestamp);
     }
 
     public static double ConvertToUnixTimestamp(DateTime date) {
-        DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-        TimeSpan diff = date.ToUniversalTime() - epoch;
+        TimeSpan diff = date.ToUniversalTime() - epochStart;
         return Math.Floor(diff.TotalSeconds);
     }
 

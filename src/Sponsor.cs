@@ -110,8 +110,7 @@ public class Sponsor : MonoBehaviour{
 		spriteRenderer = GetComponent<SpriteRenderer>();
 		
 		WWWForm post = new WWWForm();
-		string nightime = TimeCalc.NightTime() ? "1" : "0";
-		post.AddField("nightMode", nightime);
+		post.AddField("nightMode", TimeCalc.NightTime() ? "1" : "0");
 		
 		WWW w = new WWW(urlGetSponsor, post);
 		yield return w;
